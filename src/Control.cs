@@ -84,6 +84,18 @@ namespace ERWon
                 }
         }
 
+        /// <summary>
+        /// Brings the scrollbars up to date with the document's bounds, so that the scroll area
+        /// reaches every box at the current zoom.
+        /// </summary>
+        private void Update_Scrollbars()
+        {
+            m_DocumentBounds = new Rectangle();
+            foreach (IBox Box in m_Document.Boxes)
+                m_DocumentBounds = Rectangle.Union(m_DocumentBounds, new Rectangle(Box.Left, Box.Top, Box.Width, Box.Height));
+            AutoScrollMinSize = new Size(Convert.ToInt32(m_DocumentBounds.Right * _zoom), Convert.ToInt32(m_DocumentBounds.Bottom * _zoom));
+        }
+
         private void OnPaint(object Sender, PaintEventArgs Args)
         {
 

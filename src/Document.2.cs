@@ -389,7 +389,7 @@ namespace ERWon
 		// DRAW
 		//
 	
-		public void Draw(Graphics g, Control c)
+		public void Draw(Graphics g, System.Windows.Forms.Control c)
 		{
 			// The frame is inset 5 px on each side, so it is 10 px smaller overall. For example, a
 			// 400x300 client area gives a frame at (5,5) of 390x290.

@@ -147,6 +147,22 @@ namespace ERWon
 		void Drag(int iDeltaX, int iDeltaY);
 	}
 
+	/// <summary>
+	/// Canto ou lado da caixa em que X e Y caíram (ver Box.GetCorner).
+	/// </summary>
+	public enum Box_Corner
+	{
+		None,
+		TopLeft,
+		Top,
+		TopRight,
+		Right,
+		BottomRight,
+		Bottom,
+		BottomLeft,
+		Left
+	}
+
 
 	#endregion
 

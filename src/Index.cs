@@ -87,4 +87,30 @@ namespace ERWon
 		}
 		#endregion 
 	}
+
+	/// <summary>
+	/// The primary key index of an entity; Entity keeps it as m_PK and m_Indexes[0].
+	/// </summary>
+	[Serializable]
+	public class PKIndex: Index
+	{
+		public PKIndex(string Name): base(Name) {
+		}
+
+		protected PKIndex(SerializationInfo Info, StreamingContext Context) : base(Info, Context) {
+		}
+	}
+
+	/// <summary>
+	/// A unique (alternate key) index of an entity.
+	/// </summary>
+	[Serializable]
+	public class UniqueIndex: Index
+	{
+		public UniqueIndex(string Name): base(Name) {
+		}
+
+		protected UniqueIndex(SerializationInfo Info, StreamingContext Context) : base(Info, Context) {
+		}
+	}
 }

@@ -222,6 +222,16 @@ namespace ERWon
 		}
 
 		/// <summary>
+		/// Gives a new line its stored end points: the source at (X, Y), the destination a short
+		/// way off.
+		/// </summary>
+		public void Init(int X, int Y)
+		{
+			m_SourcePoint = new Point(X, Y);
+			m_DestinationPoint = new Point(X + 60, Y + 40);
+		}
+
+		/// <summary>
 		/// Determines if a point is within two pixels of the line.
 		/// </summary>
 		public bool Hit(int iX, int iY)

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Soap;
 using System.Resources;
-using ERWon.ICommandsNS;
 
 namespace ERWon
 {
@@ -427,6 +426,7 @@ namespace ERWon
 			this.Name = "MainForm";
 			this.Text = m_strCaption;
 			this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
+			this.MdiChildActivate += new System.EventHandler(this.MainForm_MdiChildActivate);
 			this.panel1.ResumeLayout(false);
 			this.ResumeLayout(false);
 
@@ -636,6 +636,10 @@ namespace ERWon
 		{
 			if (Sender == ActiveMdiChild)
 				SetCaption();
+		}
+		private void MainForm_MdiChildActivate(object sender, System.EventArgs e)
+		{
+			SetCaption();
 		}
 		public void SetCaption()
 		{
