@@ -195,10 +195,10 @@ namespace ERWon
         public void DrawText(Graphics g, Brush Color)
         {
             StringFormat Format = new StringFormat(StringFormatFlags.NoClip);
-            // Text is centred on (X0, Y0), using the size stored by the most recent SizeToFitText
+            // Text is centred in the box, using the size stored by the most recent SizeToFitText
             // call.
             g.DrawString(m_strText, ms_Font, Color,
-                (float)(X0 - (m_TextSize.Width / 2)), (float)(Y0 - (m_TextSize.Height / 2)), Format);
+                (float)(X0 + (Width - m_TextSize.Width) / 2), (float)(Y0 + (Height - m_TextSize.Height) / 2), Format);
         }
 
         protected void DrawSpecialPoints(Graphics g)

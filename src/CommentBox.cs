@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.ComponentModel;
 using System.Runtime.Serialization;
 
 namespace ERWon
@@ -44,13 +45,24 @@ namespace ERWon
 		}
 
 
+		/// <summary>
+		/// A comment is its text, so unlike other boxes it shows Text in the property grid.
+		/// </summary>
+		[Category("Appearance"), Description("Text of the comment")]
+		[Browsable(true)]
+		public override string Text
+		{
+			get { return m_strText; }
+			set { m_strText = value; }
+		}
+
 		//DRAW
 
 		public override void Draw(Graphics g)
 		{
 			// The box is resized to fit its text first, so Left, Top, Width and Height below
 			// reflect the text.
-			SizeToFitText(g, "X");
+			SizeToFitText(g, m_strText);
 
 			Brush  brushbg = null;
 			Brush  brushfg = null;

@@ -151,6 +151,11 @@ namespace ERWon
                         m_Callback.Toolbar_Reset();
                         break;
 
+                    case botao_toolbar.Add_Comment:
+                        Click_AddComment(e);
+                        m_Callback.Toolbar_Reset();
+                        break;
+
                     case botao_toolbar.Zoom_Inc:
                         Click_Zoom_Inc(e);
                         m_Callback.Toolbar_Reset();
@@ -226,6 +231,12 @@ namespace ERWon
             m_Callback.DocControl_CreateBox(m_Document, Box, p.X, p.Y);
         }
 
+        private void Click_AddComment(MouseEventArgs e)
+        {
+            Point p = RelativeMousePosition(e.X, e.Y);
+            m_Callback.DocControl_CreateBox(m_Document, new CommentBox(), p.X, p.Y);
+        }
+
         private void Click_Add_NonIdentifying_Relationship(MouseEventArgs e)
         {
             Point p = RelativeMousePosition(e.X, e.Y);
@@ -299,6 +310,8 @@ namespace ERWon
 
                 Capture = true;
             }
+            else if (m_PickedLine != null)
+                m_Callback.DocControl_LinePicked(m_PickedLine, fSingle);
             else
                 m_Callback.DocControl_DocumentPicked(m_Document, fSingle);
 

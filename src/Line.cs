@@ -293,6 +293,8 @@ namespace ERWon
 			Copy.m_Destination = m_Destination;
 			Copy.m_SourceConnectionID = m_SourceConnectionID;
 			Copy.m_DestinationConnectionID = m_DestinationConnectionID;
+			Copy.m_SourcePoint = m_SourcePoint;
+			Copy.m_DestinationPoint = m_DestinationPoint;
 			Copy.Color = Color;
 			Copy.Width = Width;
 

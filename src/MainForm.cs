@@ -18,6 +18,9 @@ namespace ERWon
 		public DocSubset m_SelectionSet;
 		public Drag m_CurrentDrag;
 		public Resize m_CurrentResize;
+		// Values the grid shows before an edit, by property name: Mono's PropertyValueChanged
+		// gives the new value as OldValue.
+		Hashtable m_OldPropertyValues = new Hashtable();
 	
 		
 		private System.Windows.Forms.MenuItem menuItem1;
@@ -403,6 +406,7 @@ namespace ERWon
 			this.m_Properties.ViewBackColor = System.Drawing.SystemColors.Window;
 			this.m_Properties.ViewForeColor = System.Drawing.SystemColors.WindowText;
 			this.m_Properties.PropertyValueChanged += new System.Windows.Forms.PropertyValueChangedEventHandler(this.m_Properties_PropertyValueChanged);
+			this.m_Properties.SelectedObjectsChanged += new System.EventHandler(this.m_Properties_SelectedObjectsChanged);
 			// 
 			// splitter1
 			// 
@@ -555,6 +559,7 @@ namespace ERWon
 		protected void Refresh_PropertyGrid()
 		{
 			if (m_Properties != null) m_Properties.Refresh();
+			m_Properties_SelectedObjectsChanged(null, null);
 		}
 		
 		private void OpenFromStream(Stream File, string strFilename)
@@ -729,7 +734,18 @@ namespace ERWon
 
 		private void m_Properties_PropertyValueChanged(object s, System.Windows.Forms.PropertyValueChangedEventArgs e)
 		{
+			PropertyChange Command = new PropertyChange(m_Properties.SelectedObjects, e.ChangedItem, e.ChangedItem.Value, m_OldPropertyValues[e.ChangedItem.PropertyDescriptor.Name]);
+			m_CommandProcessor.Execute( Command );
+			m_OldPropertyValues[e.ChangedItem.PropertyDescriptor.Name] = e.ChangedItem.Value;
 			GetActiveDocument().UpdateAllViews(); //so that changed properties cause visual changes
+		}
+
+		private void m_Properties_SelectedObjectsChanged(object s, System.EventArgs e)
+		{
+			m_OldPropertyValues.Clear();
+			if (m_Properties.SelectedObject != null)
+				foreach (PropertyDescriptor Property in TypeDescriptor.GetProperties(m_Properties.SelectedObject))
+					m_OldPropertyValues[Property.Name] = Property.GetValue(m_Properties.SelectedObject);
 		}
 
 		private void EditCut_Click(object sender, System.EventArgs e)
@@ -745,7 +761,7 @@ namespace ERWon
 			// gets called on ctrl-c and as first step of ctrl-x
 			Document ActiveDoc = GetActiveDocument();
 			ArrayList CopyBuffer = m_SelectionSet.CreateDuplicates(ActiveDoc);
-			Clipboard.SetDataObject(CopyBuffer);
+			Clipboard.SetDataObject(new DataObject(CopyBuffer));
 		}
 
 		private void EditPaste_Click(object sender, System.EventArgs e)
@@ -788,11 +804,13 @@ namespace ERWon
 		private void EditUndo_Click(object sender, System.EventArgs e)
 		{
 			m_CommandProcessor.Undo();
+			Refresh_PropertyGrid();
 		}
 
 		private void EditRedo_Click(object sender, System.EventArgs e)
 		{
 			m_CommandProcessor.Redo();
+			Refresh_PropertyGrid();
 		}
 
 		private void MenuEdit_Popup(object sender, System.EventArgs e)

@@ -39,6 +39,43 @@ namespace ERWon.Tests
 			return typeof(MainForm).GetMethod(Name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Main, Args);
 		}
 
+		/// <summary>
+		/// Presses toolbar button Index (0 Selection ... 7 Zoom reset), as a click on it does.
+		/// </summary>
+		public void Tool(int Index)
+		{
+			ToolBar bar = Field<ToolBar>("toolBar1");
+			Call("ToolBar_Click", bar, new ToolBarButtonClickEventArgs(bar.Buttons[Index]));
+		}
+
+		/// <summary>
+		/// The canvas of the active diagram window.
+		/// </summary>
+		public ERWon.Control Canvas()
+		{
+			return (ERWon.Control)typeof(MdiChild).GetField("m_Control", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main.ActiveMdiChild);
+		}
+
+		/// <summary>
+		/// Raises a mouse event (OnMouseDown, OnMouseMove, OnMouseUp) on the canvas at client X, Y.
+		/// </summary>
+		public void Mouse(string Event, int X, int Y)
+		{
+			typeof(System.Windows.Forms.Control).GetMethod(Event, BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(Canvas(), new object[] { new MouseEventArgs(MouseButtons.Left, 1, X, Y, 0) });
+		}
+
+		public void Click(int X, int Y)
+		{
+			Mouse("OnMouseDown", X, Y);
+			Mouse("OnMouseUp", X, Y);
+		}
+
+		public void Popup(string Name)
+		{
+			typeof(MenuItem).GetMethod("OnPopup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Field<MenuItem>(Name), new object[] { EventArgs.Empty });
+		}
+
 		public Document NewDocument()
 		{
 			Menu("New");
