@@ -199,6 +199,7 @@ namespace ERWon
 			ArrayList AddThese;
 			Document f;
 
+			m_DeletedObjects.Clear();
 			foreach (DocElement objTemp in m_Objects)
 			{
 				box  = objTemp as Box;
@@ -642,23 +643,19 @@ namespace ERWon
 			int iDeltaX = m_iNewX - m_iStartX;		//Obtain the incrementals
 			int iDeltaY = m_iNewY - m_iStartY;
 
-			// An edge moves only if the box's current size keeps the minimum. Otherwise that edge
-			// stays where it was.
+			// Each edge follows the delta from its original place, but stops where the box would
+			// fall below its minimum size.
 			if (m_BoxCorner == Box_Corner.Top || m_BoxCorner == Box_Corner.TopLeft || m_BoxCorner == Box_Corner.TopRight)
-				if ( (m_Box.Height - iDeltaY) >= m_Box.m_MinHeight)
-					m_Box.Y0 = m_oldY0 + iDeltaY;
+				m_Box.Y0 = Math.Min(m_oldY0 + iDeltaY, m_oldY1 - m_Box.m_MinHeight);
 
 			if (m_BoxCorner == Box_Corner.Bottom || m_BoxCorner == Box_Corner.BottomLeft || m_BoxCorner == Box_Corner.BottomRight)
-				if ( (m_Box.Height + iDeltaY) >= m_Box.m_MinHeight)			//I'm resizing the bottom, allow hole dragged amount
-					m_Box.Y1 = m_oldY1 + iDeltaY;
+				m_Box.Y1 = Math.Max(m_oldY1 + iDeltaY, m_oldY0 + m_Box.m_MinHeight);			//I'm resizing the bottom, allow hole dragged amount
 
 			if (m_BoxCorner == Box_Corner.TopLeft || m_BoxCorner == Box_Corner.Left || m_BoxCorner == Box_Corner.BottomLeft)
-				if ( (m_Box.Width - iDeltaX) >= m_Box.m_MinWidth)			//I'm resizing the left, so we have to restore the position
-					m_Box.X0 = m_oldX0 + iDeltaX;
+				m_Box.X0 = Math.Min(m_oldX0 + iDeltaX, m_oldX1 - m_Box.m_MinWidth);			//I'm resizing the left, so we have to restore the position
 
 			if (m_BoxCorner == Box_Corner.TopRight || m_BoxCorner == Box_Corner.Right || m_BoxCorner == Box_Corner.BottomRight)
-				if ( (m_Box.Width + iDeltaX) >= m_Box.m_MinWidth)			//Resizing the right, allow the space between the cursor and the original location
-					m_Box.X1 = m_oldX1 + iDeltaX;
+				m_Box.X1 = Math.Max(m_oldX1 + iDeltaX, m_oldX0 + m_Box.m_MinWidth);			//Resizing the right, allow the space between the cursor and the original location
 
 			m_fUsed = true;			//Then run the command at least once
 

@@ -255,6 +255,7 @@ namespace ERWon
             float z = _zoom;
             // Each click doubles the zoom, for example 1, 2, 4. Zoom_Dec halves it again.
             _zoom *= 2;
+            Update_Scrollbars();
             // Scrolls to the clicked point scaled by the old zoom. At zoom 1, a click at document
             // point (200,100) scrolls to (200,100).
             AutoScrollPosition = new Point(Convert.ToInt32(p.X * z), Convert.ToInt32(p.Y * z));

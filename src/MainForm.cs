@@ -589,6 +589,7 @@ namespace ERWon
 			MdiChild child = new MdiChild(this, Doc);
 			child.Notify_CaptionChanged += new MdiChild.CaptionChanged(this.MdiChild_CaptionChanged);
 			child.MdiParent = this;
+			child.Closed += new System.EventHandler(this.MainForm_MdiChildActivate);
 
 			child.Show();
 		}

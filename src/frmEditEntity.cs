@@ -844,6 +844,10 @@ namespace ERWon
 			for (int c = 0; c < entity.m_Cols.m_Columns.GetLength(0); c++)
 				if (entity.m_Cols.m_Columns[c].ColumnName.Equals(coluna))
 				{
+					// A deleted column leaves the indexes too.
+					foreach (Index ind in entity.m_Indexes)
+						if (Array.IndexOf(ind.m_Columns, entity.m_Cols.m_Columns[c]) >= 0)
+							ind.DelColumn(entity.m_Cols.m_Columns[c]);
 					entity.m_Cols.DelColumn(entity.m_Cols.m_Columns[c]);
 					UpdateColumns();
 					break;
@@ -876,6 +880,9 @@ namespace ERWon
 				}
 			}
 			UpdateColumns();
+			// The index page follows the entity too, picking its index of the same name.
+			if (cbo_Indexes.SelectedItem != null)
+				cbo_Indexes_SelectedIndexChanged(sender, e);
 		}
 
 		private void cbo_Indexes_SelectedIndexChanged(object sender, EventArgs e)
@@ -1075,6 +1082,7 @@ namespace ERWon
 			string nome = Microsoft.VisualBasic.Interaction.InputBox("New name:", "Rename", index.Name, 100, 100);
 			if (nome!=null && nome.Length>0)
 				index.Name = nome;
+			cbo_Indexes.Items[cbo_Indexes.SelectedIndex] = index.Name;
 		}
 
 		private void btn_index_delete_Click(object sender, EventArgs e)

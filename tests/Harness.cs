@@ -76,6 +76,36 @@ namespace ERWon.Tests
 			typeof(MenuItem).GetMethod("OnPopup", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Field<MenuItem>(Name), new object[] { EventArgs.Empty });
 		}
 
+		/// <summary>
+		/// Answers the next modal box the program shows (MessageBox, InputBox): types Text into
+		/// its text box, if it has one, and presses its button labelled Button.
+		/// </summary>
+		public static void Answer(string Button, string Text = null)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate
+			{
+				foreach (Form form in Application.OpenForms)
+					if (form.Modal && Press(form, Button, Text)) { timer.Stop(); return; }
+			};
+			timer.Start();
+		}
+
+		static bool Press(System.Windows.Forms.Control Parent, string Button, string Text)
+		{
+			foreach (System.Windows.Forms.Control c in Parent.Controls)
+			{
+				if (c is TextBox && Text != null) c.Text = Text;
+				if ((c is Button && c.Text.Replace("&", "") == Button) || Press(c, Button, Text))
+				{
+					if (c is Button) ((Button)c).PerformClick();
+					return true;
+				}
+			}
+			return false;
+		}
+
 		public Document NewDocument()
 		{
 			Menu("New");

@@ -1,5 +1,5 @@
-using System.Collections;
 using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using ERWon;
 using Xunit;
@@ -9,17 +9,65 @@ namespace ERWon.Tests
 	public class MainFormTests
 	{
 		[Fact]
-		public void StartsAndFileNewOpensADiagramWindow()
+		public void StartsAndFileNewOpensADiagramWindowTheCaptionFollows()
 		{
 			using (Harness h = new Harness())
 			{
 				Assert.Equal("ERWon", h.Main.Text);
-				Document doc = h.NewDocument();
-				Assert.NotNull(doc);
+				Assert.Equal(8, h.Field<ToolBar>("toolBar1").Buttons.Count);
+				Document first = h.NewDocument();
 				Assert.Single(h.Main.MdiChildren);
 				Assert.Equal("(new model)", h.Main.MdiChildren[0].Text);
 				Assert.Equal("ERWon - (new model)", h.Main.Text);
+
+				Document second = h.NewDocument();
+				second.strPath = "/tmp/second.erd";
+				Assert.Equal("ERWon - /tmp/second.erd", h.Main.Text);
+				h.Main.MdiChildren[0].Activate();
+				Application.DoEvents();
+				Assert.Same(first, h.Main.GetActiveDocument());
+				Assert.Equal("ERWon - (new model)", h.Main.Text);
 			}
+		}
+
+		[Fact]
+		public void EntityToolPlacesAnEntityAtTheClick()
+		{
+			using (Harness h = new Harness())
+			{
+				Document doc = h.NewDocument();
+				h.Tool(1);
+				h.Click(40, 50);
+				Entity e = Assert.IsType<Entity>(Assert.Single(doc.Boxes));
+				Assert.Equal(new[] { 40, 50 }, new[] { e.X0, e.Y0 });
+				Assert.Equal(new[] { "ID_Table", "Description", "Height" }, System.Array.ConvertAll(e.m_Cols.m_Columns, c => c.ColumnName));
+				Assert.Same(e.m_Cols.m_Columns[0], e.m_PK.m_Columns[0]);
+				Assert.True(e.Selected);
+				Assert.Same(e, h.Field<PropertyGrid>("m_Properties").SelectedObject);
+				Assert.Equal("(new model)*", h.Main.ActiveMdiChild.Text);
+				Assert.Equal(botao_toolbar.SelectionTool, h.Main.BotaoSelecionado());
+			}
+		}
+
+		[Fact]
+		public void ClosingAChangedWindowAsksAndYesSaves()
+		{
+			string path = Path.GetTempFileName();
+			File.Delete(path);
+			using (Harness h = new Harness())
+			{
+				Document doc = h.NewDocument();
+				doc.strPath = path;
+				h.Tool(1);
+				h.Click(30, 30);
+				Harness.Answer("Yes");
+				h.Main.ActiveMdiChild.Close();
+				Application.DoEvents();
+				Assert.True(File.Exists(path));
+				Assert.Empty(h.Main.MdiChildren);
+				Assert.Equal("ERWon", h.Main.Text);
+			}
+			File.Delete(path);
 		}
 
 		[Fact]
@@ -37,24 +85,30 @@ namespace ERWon.Tests
 				h.Main.DocControl_CreateLine(doc, line, 100, 50);
 				line.SetSource(entity, 4);
 				line.SetDestination((Box)doc.Boxes[1], 0);
+				doc.Title = "Sales";
+				doc.Background = System.Drawing.Color.Yellow;
+				entity.m_Indexes[1].asc[0] = true;
 				doc.strPath = path;
 				h.Menu("Save");
 				Assert.False(doc.Changed);
+				Assert.Equal(path, h.Main.ActiveMdiChild.Text);
 
 				h.Call("OpenFromStream", File.OpenRead(path), path);
 				Document loaded = h.Main.GetActiveDocument();
 				Assert.NotSame(doc, loaded);
 				Assert.Equal(2, h.Main.MdiChildren.Length);
+				Assert.Equal("Sales", loaded.Title);
+				Assert.Equal(System.Drawing.Color.Yellow, loaded.Background);
 
 				Entity e = Assert.IsType<Entity>(loaded.Boxes[0]);
 				Assert.IsType<CommentBox>(loaded.Boxes[1]);
 				Assert.Equal(new[] { 10, 20, 90, 110 }, new[] { e.X0, e.Y0, e.X1, e.Y1 });
-				Assert.Equal(3, e.m_Cols.m_Columns.Length);
 				Assert.Equal("Description", e.m_Cols.m_Columns[1].ColumnName);
 				Assert.IsType<PKIndex>(e.m_PK);
 				Assert.Same(e.m_PK, e.m_Indexes[0]);
-				Assert.IsType<UniqueIndex>(e.m_Indexes[1]);
-				Assert.Equal("ID_Table", e.m_PK.m_Columns[0].ColumnName);
+				Assert.Same(e.m_Cols.m_Columns[0], e.m_PK.m_Columns[0]);
+				UniqueIndex ak = Assert.IsType<UniqueIndex>(e.m_Indexes[1]);
+				Assert.Equal(new[] { true }, ak.asc);
 
 				Line l = Assert.IsType<Line>(Assert.Single(loaded.Lines));
 				Assert.Same(e, l.Source);
@@ -63,6 +117,37 @@ namespace ERWon.Tests
 				Assert.Same(loaded, e.Document);
 			}
 			File.Delete(path);
+		}
+
+		[Fact]
+		public void AnOpenFileIsFoundAgainAndAFileThatIsNoDiagramOpensNothing()
+		{
+			string path = Path.GetTempFileName();
+			using (Harness h = new Harness())
+			{
+				Document doc = h.NewDocument();
+				doc.strPath = path;
+				h.Menu("Save");
+				Assert.Same(h.Main.ActiveMdiChild, h.Call("AlreadyOpen", path));
+
+				File.WriteAllText(path, "CREATE TABLE Orders (ID int)");
+				h.Call("OpenFromStream", File.OpenRead(path), path);
+				Assert.Single(h.Main.MdiChildren);
+			}
+			File.Delete(path);
+		}
+
+		[Fact]
+		public void WindowMenuListsTheWindowsAndExitCloses()
+		{
+			Harness h = new Harness();
+			h.NewDocument();
+			h.NewDocument();
+			h.Popup("Window");
+			Assert.Equal(2, h.Field<MenuItem>("Window").MenuItems.Count);
+			h.Menu("Exit");
+			Assert.False(h.Main.Visible);
+			h.Dispose();
 		}
 	}
 }
