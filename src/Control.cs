@@ -129,6 +129,8 @@ namespace ERWon
 
         private void OnMouseDown(object sender, MouseEventArgs e)
         {
+            // A click gives the canvas the keyboard focus, so the arrow keys reach OnKeyDown.
+            Focus();
 
             // Left Click
             if (e.Button == MouseButtons.Left)

@@ -697,6 +697,8 @@ namespace ERWon
 			lb_columns.Items.Clear();
 			for (int c = 0; c < entity.m_Cols.m_Columns.GetLength(0); c++) 
 				lb_columns.Items.Add(entity.m_Cols.m_Columns[c].ColumnName);
+			// The index page shown lists the columns too, so it is rebuilt with them.
+			UpdateIndex();
 		}
 
 		/// <summary>

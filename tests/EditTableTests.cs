@@ -78,6 +78,23 @@ namespace ERWon.Tests
 		}
 
 		[Fact]
+		public void AColumnAddedOnColumnsCanBeAddedAtOnceToTheIndexShown()
+		{
+			using (Harness h = new Harness())
+			{
+				Entity first, orders;
+				frmEditEntity form = Open(h, out first, out orders);
+				Harness.Answer("OK", "Price");
+				Press(form, "btn_columns_new");
+				Get<TabControl>(form, "tabControl1").SelectedIndex = 1;
+				Get<ListBox>(form, "lb_index_availablecols").SelectedItem = "Price";
+				Press(form, "btn_index_add");
+				Assert.Equal(new[] { "ID_Table", "Price" }, Names(first.m_PK.m_Columns));
+				form.Close();
+			}
+		}
+
+		[Fact]
 		public void IndexMembersKeepTheirDescFlagsAndTheUniqueBoxFollowsTheKind()
 		{
 			using (Harness h = new Harness())

@@ -160,6 +160,19 @@ namespace ERWon.Tests
 		}
 
 		[Fact]
+		public void AClickGivesTheCanvasTheFocusBackForTheArrowKeys()
+		{
+			using (Harness h = new Harness())
+			{
+				Document doc = h.NewDocument();
+				AddEntity(h, doc, 20, 20);
+				h.Field<PropertyGrid>("m_Properties").Focus();
+				h.Click(40, 40);
+				Assert.True(h.Canvas().Focused);
+			}
+		}
+
+		[Fact]
 		public void ZoomToolsDoubleHalveAndResetTheScrollArea()
 		{
 			using (Harness h = new Harness())
