@@ -112,6 +112,7 @@ namespace ERWon
             ma.Scale(_zoom, _zoom, System.Drawing.Drawing2D.MatrixOrder.Append);
 
             Args.Graphics.Transform = ma;
+            ma.Dispose();
             System.Drawing.Point ap = AutoScrollPosition;
             // AutoScrollPosition is negative or zero. At zoom 2, a scroll of -100 becomes a
             // document offset of -50.
@@ -367,13 +368,15 @@ namespace ERWon
         {
 
             // The hit test uses the current cursor position, because a DoubleClick event carries
-            // no coordinates.
-            m_PickedBox = GetPicked(m_Document.Boxes, PointToClient(MousePosition)) as Entity;
+            // no coordinates; it is taken into document units as a click is.
+            Point p = PointToClient(MousePosition);
+            m_PickedBox = GetPicked(m_Document.Boxes, RelativeMousePosition(p.X, p.Y)) as Entity;
             if (m_PickedBox != null)
             {
                 // Requires the callback object to be a MainForm; this cast throws otherwise.
                 frmEditEntity ent = new frmEditEntity(m_PickedBox as Entity, (MainForm)m_Callback, m_Document);
                 ent.ShowDialog();
+                ent.Dispose();
                 Refresh();
             }
 

@@ -565,7 +565,8 @@ namespace ERWon
 		private void OpenFromStream(Stream File, string strFilename)
 		{
 			SoapFormatter soapWork = new SoapFormatter(); // class in System.Runtime.Serialization.Formatters.Soap namespace
-			// access to deserialization methods
+			// access to deserialization methods; a file may only name the types a diagram is made of
+			soapWork.Binder = new DiagramBinder();
 			object objLoaded = null;
 			try { objLoaded = soapWork.Deserialize(File); }
 			catch { }
@@ -604,14 +605,17 @@ namespace ERWon
 			return null;
 		}
 
-		public void PromptSave(MdiChild Closing)
+		/// <summary>
+		/// Returns false when the window must stay open: Cancel, or a save that did not happen.
+		/// </summary>
+		public bool PromptSave(MdiChild Closing)
 		{
 			Closing.Activate();
 			DialogResult Result =  MessageBox.Show(this, "You have unsaved changes.\nSave before closing?",
 				"Unsaved changes", MessageBoxButtons.YesNoCancel);
 			
 			if (Result == DialogResult.Yes) FileSave_Click(null, null);
-		
+			return Result == DialogResult.No || (Result == DialogResult.Yes && !Closing.DocElement.ParentDocument().Changed);
 		}
 		
 		public Document GetActiveDocument()
@@ -753,6 +757,8 @@ namespace ERWon
 		{
 			EditCopy_Click(sender, e);
 			Document ActiveDoc = GetActiveDocument();
+			if (ActiveDoc == null)
+				return;
 			EditCut Command = new EditCut(ActiveDoc, m_SelectionSet);
 			m_CommandProcessor.Execute( Command );
 		}
@@ -769,9 +775,10 @@ namespace ERWon
 		{
 			// first see if clipboard has valid format
 			IDataObject data = Clipboard.GetDataObject();
+			if ( data == null ) return;
 			string[] formats = data.GetFormats( true ); // show types of objects placed on Clipboard
 			
-			if ( formats == null ) return;
+			if ( formats == null || formats.Length == 0 ) return;
 			
 			if ( ! data.GetDataPresent(formats[0])) return;
 			
@@ -780,6 +787,8 @@ namespace ERWon
 			if (CopyBuffer == null) return;
 			// if it gets here, we have a valid collection to be pasted
 			Document ActiveDoc = GetActiveDocument();
+			if (ActiveDoc == null)
+				return;
 			EditPaste Command = new EditPaste(ActiveDoc, CopyBuffer);
 			m_CommandProcessor.Execute( Command );	
 		}
@@ -788,6 +797,8 @@ namespace ERWon
 		{
 			// if this is active, can only be 1 doc
 			Document ActiveDoc = GetActiveDocument();
+			if (ActiveDoc == null)
+				return;
 			EditDelete Command = new EditDelete(ActiveDoc, m_SelectionSet);
 			m_CommandProcessor.Execute( Command);
 		}

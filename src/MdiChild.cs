@@ -127,10 +127,13 @@ namespace ERWon
 			
 		private void OnClose(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			// The save prompt runs only for changed documents, yet the main window is told of the
-			// close in every case, even if the prompt did not save.
-			if(m_DocElement.ParentDocument().Changed)
-				m_MainForm.PromptSave(this);
+			// The save prompt runs only for changed documents; Cancel, or a save that did not
+			// happen, keeps the window open.
+			if(m_DocElement.ParentDocument().Changed && !m_MainForm.PromptSave(this))
+			{
+				e.Cancel = true;
+				return;
+			}
 			m_MainForm.DocumentClosed(m_DocElement.ParentDocument());
 		}
 

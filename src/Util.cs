@@ -1,5 +1,7 @@
 using System;
 using System.Drawing;
+using System.Collections;
+using System.Runtime.Serialization;
 
 namespace ERWon
 {
@@ -82,6 +84,27 @@ namespace ERWon
 			// True inside a square around the point. With a precision of 2 that is offsets of -1
 			// to 1 on each axis.
 			return ( Math.Abs( ThisPoint.X - X ) < hittest_precision && Math.Abs( ThisPoint.Y - Y ) < hittest_precision );
+		}
+	}
+
+	/// <summary>
+	/// Lets a diagram file name only the types a diagram is made of: the program's own, and
+	/// ArrayList, object, string or plain values, or arrays of them. Any other type stops the load.
+	/// </summary>
+	public class DiagramBinder : SerializationBinder
+	{
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = typeof(DiagramBinder).Assembly.GetType(typeName);
+			if (type != null)
+				return type;
+			type = typeof(object).Assembly.GetType(typeName);
+			Type element = type;
+			while (element != null && element.IsArray)
+				element = element.GetElementType();
+			if (element == typeof(ArrayList) || element == typeof(object) || element == typeof(string) || (element != null && element.IsPrimitive))
+				return type;
+			throw new SerializationException("Not part of a diagram: " + typeName);
 		}
 	}
 

@@ -90,6 +90,7 @@ namespace ERWon
 
 			UpdateColumns();
 
+			cbo_Indexes.Items.Clear();
 			foreach (Index ind in entity.m_Indexes)
 				cbo_Indexes.Items.Add(ind.Name);
 
@@ -882,9 +883,14 @@ namespace ERWon
 				}
 			}
 			UpdateColumns();
-			// The index page follows the entity too, picking its index of the same name.
-			if (cbo_Indexes.SelectedItem != null)
-				cbo_Indexes_SelectedIndexChanged(sender, e);
+			// The index page follows the entity too: the combo lists its own indexes, and its index
+			// of the same name is picked, else its first.
+			object n = cbo_Indexes.SelectedItem;
+			cbo_Indexes.Items.Clear();
+			foreach (Index ind in entity.m_Indexes)
+				cbo_Indexes.Items.Add(ind.Name);
+			if (n != null && cbo_Indexes.Items.Count > 0)
+				cbo_Indexes.SelectedIndex = Math.Max(cbo_Indexes.Items.IndexOf(n), 0);
 		}
 
 		private void cbo_Indexes_SelectedIndexChanged(object sender, EventArgs e)

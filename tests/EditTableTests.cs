@@ -40,6 +40,26 @@ namespace ERWon.Tests
 		}
 
 		[Fact]
+		public void ADoubleClickOnAZoomedEntityOpensEditTableForIt()
+		{
+			using (Harness h = new Harness())
+			{
+				Document doc = h.NewDocument();
+				h.Tool(1);
+				h.Click(40, 40);
+				h.Tool(5);
+				h.Click(0, 0);
+				ERWon.Control canvas = h.Canvas();
+				// The entity's middle, (80, 85), is drawn at twice that on the canvas.
+				Cursor.Position = canvas.PointToScreen(new System.Drawing.Point(160, 170));
+				Application.DoEvents();
+				Harness.Answer("OK");
+				typeof(ERWon.Control).GetMethod("Control_DoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(canvas, new object[] { canvas, System.EventArgs.Empty });
+				Assert.Same(doc.Boxes[0], typeof(ERWon.Control).GetField("m_PickedBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(canvas));
+			}
+		}
+
+		[Fact]
 		public void ColumnsAreAddedRenamedMovedTypedAndDeletedOnTheChosenEntity()
 		{
 			using (Harness h = new Harness())
@@ -142,6 +162,11 @@ namespace ERWon.Tests
 				Harness.Answer("OK");
 				Press(form, "btn_index_new");
 				Assert.Equal(2, orders.m_Indexes.Length);
+
+				// Back on the first entity, the combo lists its own indexes, not Orders' renamed one.
+				Get<ComboBox>(form, "cbo_tables").SelectedItem = "TableName";
+				Assert.Equal(new object[] { "PK_1", "AK_1" }, new System.Collections.ArrayList(indexes.Items).ToArray());
+				Assert.Same(first.m_PK, Get<Index>(form, "index"));
 				form.Close();
 			}
 		}

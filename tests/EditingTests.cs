@@ -266,6 +266,10 @@ namespace ERWon.Tests
 		{
 			using (Harness h = new Harness())
 			{
+				Clipboard.Clear();
+				h.Menu("Paste");
+				Clipboard.SetDataObject(new DataObject(new ArrayList()));
+				h.Menu("Paste");
 				Document doc = h.NewDocument();
 				Entity a = AddEntity(h, doc, 20, 20);
 				Entity b = AddEntity(h, doc, 300, 20);
@@ -329,6 +333,18 @@ namespace ERWon.Tests
 				Assert.Empty(doc.Boxes);
 				h.Menu("Undo");
 				Assert.Single(doc.Boxes);
+			}
+		}
+
+		[Fact]
+		public void WithNoWindowOpenCutAndDeleteLeaveNothingToUndo()
+		{
+			using (Harness h = new Harness())
+			{
+				h.Menu("Delete");
+				h.Menu("Cut");
+				h.Popup("Edit");
+				Assert.False(h.Field<MenuItem>("Undo").Enabled);
 			}
 		}
 	}

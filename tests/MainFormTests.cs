@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Windows.Forms;
 using ERWon;
@@ -6,6 +7,14 @@ using Xunit;
 
 namespace ERWon.Tests
 {
+	[System.Serializable]
+	public class NoDiagramPart : DocElement
+	{
+		public static bool Made;
+		public NoDiagramPart() { }
+		protected NoDiagramPart(SerializationInfo Info, StreamingContext Context) : base(Info, Context) { Made = true; }
+	}
+
 	public class MainFormTests
 	{
 		[Fact]
@@ -60,6 +69,11 @@ namespace ERWon.Tests
 				doc.strPath = path;
 				h.Tool(1);
 				h.Click(30, 30);
+				Harness.Answer("Cancel");
+				h.Main.ActiveMdiChild.Close();
+				Application.DoEvents();
+				Assert.Single(h.Main.MdiChildren);
+				Assert.True(doc.Changed);
 				Harness.Answer("Yes");
 				h.Main.ActiveMdiChild.Close();
 				Application.DoEvents();
@@ -133,6 +147,15 @@ namespace ERWon.Tests
 				File.WriteAllText(path, "CREATE TABLE Orders (ID int)");
 				h.Call("OpenFromStream", File.OpenRead(path), path);
 				Assert.Single(h.Main.MdiChildren);
+
+				// A diagram that names a type of no diagram opens nothing, and that type is never made.
+				Entity e = new Entity();
+				h.Main.DocControl_CreateBox(doc, e, 10, 10);
+				e.Parent = new NoDiagramPart();
+				h.Menu("Save");
+				h.Call("OpenFromStream", File.OpenRead(path), path);
+				Assert.Single(h.Main.MdiChildren);
+				Assert.False(NoDiagramPart.Made);
 			}
 			File.Delete(path);
 		}
