@@ -75,6 +75,9 @@ namespace ERWon
 			g.FillRectangle(  brushbg, Left, Top, Width, Height );
 			g.DrawRectangle(   pen,    Left, Top, Width, Height );
 			DrawText(g, brushfg);
+			brushbg.Dispose();
+			brushfg.Dispose();
+			pen.Dispose();
 
 			if (Selected)
 			{
@@ -82,6 +85,7 @@ namespace ERWon
 				// document background so it contrasts with the canvas.
 				Pen pSel = new Pen( Util.Highlight( this.Document.Background ), 1);
 				g.DrawRectangle(pSel, Left - 5 - 1, Top - 5 - 1, Width + 5 + 5, Height + 5 + 5);
+				pSel.Dispose();
 			}
 		}
 

@@ -116,6 +116,7 @@ namespace ERWon
             Brush Br = new SolidBrush(Color.Black);
             // Draws a 5x5 square centred on (X, Y), e.g. X=10 fills from 8 through 12.
             g.FillRectangle(Br, X - 2, Y - 2, 5, 5);
+            Br.Dispose();
         }
     }
 }

@@ -152,10 +152,13 @@ namespace ERWon
 		public void Select(DocElement Thing)
 		{
 			Thing.Select();
-			if( !m_Elements.Contains(Thing) ) m_Elements.Add(Thing);
+			if( !m_Elements.Contains(Thing) )
+			{
+				m_Elements.Add(Thing);
 
-			// Add to property grid
-			AddToPropertyGrid(Thing);
+				// Add to property grid
+				AddToPropertyGrid(Thing);
+			}
 		}
 		
 		/**
@@ -220,8 +223,7 @@ namespace ERWon
 			
 			// Add our item to the list of selected objects
 			int numExisting = m_Properties.SelectedObjects.Length;
-			// An empty grid takes Thing as its single object. Selecting an item twice still
-			// appends it again here even though m_Elements ignores the duplicate.
+			// An empty grid takes Thing as its single object.
 			if( numExisting < 1 ) m_Properties.SelectedObject = Thing;
 			else
 			{
@@ -254,14 +256,13 @@ namespace ERWon
 		{
 			if( m_Properties == null ) return;
 			
-			// Remove this element from the set of selected objects
-			if( m_Properties.SelectedObjects.Length > 1 )
+			// Remove this element from the set of selected objects; one that is not in the grid
+			// leaves it as it is
+			if( m_Properties.SelectedObjects.Length > 1 && Array.IndexOf(m_Properties.SelectedObjects, Thing) >= 0 )
 			{
 				// Create a subset of selected objects
 				object[] oldObjects = new object[ m_Properties.SelectedObjects.Length - 1 ];
 				int to = 0;
-				// With two selected objects, the new array has one slot. If Thing is not in the
-				// grid, both entries are kept and writing the second would overflow.
 				foreach( DocElement it in m_Properties.SelectedObjects )
 					if( it != Thing && it != null )
 					{

@@ -365,7 +365,7 @@ namespace ERWon
 			m_Boxes.Remove(DeletedBox);
 			UpdateAllViews();
 			ParentDocument().Changed = true;
-			return null;
+			return new ArrayList(new object[] { DeletedBox });
 		}
 
 		public void Delete(ILine DeletedLine)
@@ -400,7 +400,8 @@ namespace ERWon
 					Convert.ToInt32( c.ClientRectangle.Y + 5 ),
 					Convert.ToInt32( c.ClientRectangle.Width - 10),
 					Convert.ToInt32( c.ClientRectangle.Height - 10) );
-				g.DrawRectangle( new Pen(Color.Black, 3), r);
+				using (Pen pen = new Pen(Color.Black, 3))
+					g.DrawRectangle( pen, r);
 			}
 		}
 

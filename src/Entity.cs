@@ -147,9 +147,7 @@ namespace ERWon
                     if (this.m_PK.m_Columns[j].ColumnName.Equals(this.m_Cols.m_Columns[i].ColumnName))
                         isKey = true;
                 }
-                // When the key has no columns, the non-key list stays empty, so those columns are
-                // not drawn.
-                if (!isKey && this.m_PK.m_Columns.GetLength(0) > 0)
+                if (!isKey)
                     colNonKey = colNonKey + "\n" + this.m_Cols.m_Columns[i].ColumnName;
             }
             colNonKey = colNonKey.TrimStart(new char[0]); // Remove line break at the beginning
@@ -195,7 +193,12 @@ namespace ERWon
                 // the document background. This requires the parent to be an IDocument.
                 Pen SelectionPen = new Pen(Util.Highlight(this.Document.Background), 1);
                 g.DrawRectangle(SelectionPen, Left - 5 - 1, Top - 5 - 1, Width + 5 + 5, Height + 5 + 5);
+                SelectionPen.Dispose();
             }
+
+            BackgroundColor.Dispose();
+            ForegroundColor.Dispose();
+            ForegroundColorPen.Dispose();
 
         }
 
@@ -203,12 +206,21 @@ namespace ERWon
         {
             Entity Copy = base.CreateClipboardCopy() as Entity;
             Copy.TableName = TableName;
-            // Columns are rebuilt as new objects, but m_PK and m_Indexes are not set here, so the
-            // copy keeps the defaults from its constructor.
+            // Columns are rebuilt as new objects, and m_PK and m_Indexes on them, each index member
+            // at the same place in the copy's columns.
             Copy.m_Cols = new ColumnCollection();
 
             for (int i = 0; i < m_Cols.m_Columns.GetLength(0); i++)
                 Copy.m_Cols.AddColumn(new Column(m_Cols.m_Columns[i].ColumnName, m_Cols.m_Columns[i].typeName, m_Cols.m_Columns[i].NOTNULL));
+
+            Copy.m_Indexes = new Index[m_Indexes.Length];
+            for (int i = 0; i < m_Indexes.Length; i++)
+            {
+                Copy.m_Indexes[i] = (Index)Activator.CreateInstance(m_Indexes[i].GetType(), m_Indexes[i].Name);
+                for (int c = 0; c < m_Indexes[i].m_Columns.Length; c++)
+                    Copy.m_Indexes[i].AddColumn(Copy.m_Cols.m_Columns[Array.IndexOf(m_Cols.m_Columns, m_Indexes[i].m_Columns[c])], m_Indexes[i].asc[c]);
+            }
+            Copy.m_PK = Copy.m_Indexes[Array.IndexOf(m_Indexes, m_PK)] as PKIndex;
 
             return Copy;
         }

@@ -253,10 +253,14 @@ namespace ERWon
 			
 			// Distance from the point to the line through both ends, computed as the absolute
 			// cross product divided by the length. For ends (0,0),(10,0) and point (5,1): numer =
-			// 10, denom = 10, distance = 1, which is a hit.
+			// 10, denom = 10, distance = 1, which is a hit. A point beyond either end is off the
+			// segment.
 			double numer   = Math.Abs((X2 - X1) * (Y1 - iY) - (X1 - iX) * (Y2 - Y1));
 			double denom   = Math.Sqrt(Math.Pow(X2 - X1, 2) + Math.Pow(Y2 - Y1, 2));
 			double shortestdist = numer / denom;
+			double along = ((iX - X1) * (X2 - X1) + (iY - Y1) * (Y2 - Y1)) / (denom * denom);
+			if (along < 0 || along > 1)
+				return false;
 
 			return shortestdist < 2;
 		}
@@ -274,6 +278,7 @@ namespace ERWon
 			Point dp = this.DestinationPoint;
 
 			g.DrawLine(pen, sp.X, sp.Y, dp.X, dp.Y);
+			pen.Dispose();
 
 			DrawSpecialPoint(g,sp.X, sp.Y);
 			DrawSpecialPoint(g,dp.X, dp.Y);

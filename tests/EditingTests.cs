@@ -28,7 +28,8 @@ namespace ERWon.Tests
 				Line line = Assert.IsType<Line>(Assert.Single(doc.Lines));
 				Assert.Equal(new Point(100, 100), line.SourcePoint);
 				Assert.True(line.Selected);
-				h.Click(300, 20);
+				// In line with the segment from (100,100) to (160,140), but beyond its end.
+				h.Click(190, 160);
 				Assert.True(doc.Selected);
 				Assert.False(line.Selected);
 				Assert.Same(doc, h.Field<PropertyGrid>("m_Properties").SelectedObject);
@@ -278,6 +279,7 @@ namespace ERWon.Tests
 				Line line = (Line)doc.Lines[0];
 				line.SetSource(a, 4);
 				line.SetDestination(b, 8);
+				a.m_Cols.m_Columns[0].ColumnName = "ID_A";
 
 				h.Menu("SelectAll");
 				Assert.True(a.Selected && b.Selected && line.Selected);
@@ -290,6 +292,10 @@ namespace ERWon.Tests
 				Assert.Same(doc.Boxes[2], copy.Source);
 				Assert.Same(doc.Boxes[3], copy.Destination);
 				Assert.Equal(line.SourcePoint, copy.SourcePoint);
+				Entity copyA = (Entity)doc.Boxes[2];
+				Assert.Same(copyA.m_Cols.m_Columns[0], copyA.m_PK.m_Columns[0]);
+				Assert.Same(copyA.m_PK, copyA.m_Indexes[0]);
+				Assert.Equal("ID_A", copyA.m_PK.m_Columns[0].ColumnName);
 
 				h.Main.DocControl_BoxPicked(a, true);
 				h.Main.DocControl_LinePicked(line, false);
@@ -298,6 +304,8 @@ namespace ERWon.Tests
 				copy = (Line)doc.Lines[2];
 				Assert.Same(doc.Boxes[4], copy.Source);
 				Assert.Null(copy.Destination);
+				h.Menu("Undo");
+				Assert.Equal(new[] { 4, 2 }, new[] { doc.Boxes.Count, doc.Lines.Count });
 			}
 		}
 
@@ -333,6 +341,17 @@ namespace ERWon.Tests
 				Assert.Empty(doc.Boxes);
 				h.Menu("Undo");
 				Assert.Single(doc.Boxes);
+
+				// Redo takes out of the grid only what it holds.
+				Entity f = AddEntity(h, doc, 200, 20);
+				Entity g = AddEntity(h, doc, 200, 200);
+				h.Main.DocControl_BoxPicked(e, true);
+				h.Menu("Delete");
+				h.Menu("Undo");
+				h.Main.DocControl_BoxPicked(f, true);
+				h.Main.DocControl_BoxPicked(g, false);
+				h.Menu("Redo");
+				Assert.Equal(new object[] { f, g }, h.Field<PropertyGrid>("m_Properties").SelectedObjects);
 			}
 		}
 
