@@ -889,7 +889,7 @@ namespace ERWon
 			cbo_Indexes.Items.Clear();
 			foreach (Index ind in entity.m_Indexes)
 				cbo_Indexes.Items.Add(ind.Name);
-			if (n != null && cbo_Indexes.Items.Count > 0)
+			if (n != null)
 				cbo_Indexes.SelectedIndex = Math.Max(cbo_Indexes.Items.IndexOf(n), 0);
 		}
 
