@@ -1,157 +1,409 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
-using System.Drawing.Drawing2D;
-using System.Runtime.Serialization.Formatters.Soap;
+
 
 namespace ERWon
 {
-    /// <summary>
-    /// Keeps the undo and redo histories as stacks of Command objects; the top of each stack is the
-    /// next command to undo or redo.
-    /// </summary>
-    public class CommandProcessor
-    {
-        private Stack m_UndoStack;
-        private Stack m_RedoStack;
+	/// <summary>
+	/// Document is the base class for application documents.
+	/// It can create graphical boxes, lines, and groups.
+	/// </summary>
+	[Serializable()]
+	public class Document : DocElement, IDeserializationCallback, ISerializable, IDocument
+	{
 
-        protected void EmptyStack(Stack Commands)
-        {
-            Commands.Clear();
-        }
+		//RUNTIME
 
-        /// <summary>
-        /// Removes every command belonging to Filter and keeps the others in their original order.
-        /// </summary>
-        protected void FilterStack(Stack Commands, Document Filter)
-        {
-            ArrayList Temp = new ArrayList();
-            // A Stack enumerates from top to bottom, so Temp holds the kept commands newest first.
-            foreach (Command Cmd in Commands)
-                if (Cmd.ParentDocument != Filter)
-                    Temp.Add(Cmd);
-            EmptyStack(Commands);
-            // Reversing Temp and pushing its items again puts the newest command back on top, e.g.
-            // a stack A,B,C with C on top comes back as A,B,C.
-            Temp.Reverse();
-            foreach (Command Cmd in Temp)
-                Commands.Push(Cmd);
-        }
+		/// <summary>
+		/// Delegate for changing the changed bit.
+		/// </summary>
+		public delegate void SetChanged(bool fChanged);
 
-        public CommandProcessor()
-        {
-            m_UndoStack = new Stack();
-            m_RedoStack = new Stack();
-        }
+		/// <summary>
+		/// Delegate for changing the file path.
+		/// </summary>
+		public delegate void SetPath(string strPath);
 
-        /// <summary>
-        /// A new command always clears the redo history. A command that cannot be undone also
-        /// clears the undo history, because earlier commands can no longer be undone in order past
-        /// it.
-        /// </summary>
-        public void Execute(Command Cmd)
-        {
-            Cmd.Execute();
-            EmptyStack(m_RedoStack);
-            if (Cmd.CanUndo)
-                m_UndoStack.Push(Cmd);
-            else
-                EmptyStack(m_UndoStack);
-        }
+		/// <summary>
+		/// Does this Document contain changed but unsaved data?
+		/// </summary>
+		protected bool m_fChanged = false;
 
-        public void Undo()
-        {
-            if (m_UndoStack.Count < 1) return;
-            Command Cmd = m_UndoStack.Pop() as Command;
-            if (Cmd != null)
-            {
-                Cmd.Undo();
-                m_RedoStack.Push(Cmd);
-            }
-        }
+		/// <summary>
+		/// The file path.
+		/// </summary>
+		[NonSerialized()] protected string m_strPath;
 
-        public void Redo()
-        {
-            if (m_RedoStack.Count < 1) return;
-            Command Cmd = m_RedoStack.Pop() as Command;
-            if (Cmd != null)
-            {
-                Cmd.Execute();
-                m_UndoStack.Push(Cmd);
-            }
-        }
+		/// <summary>
+		/// Pointer to the function that is called when changed is changed.
+		/// </summary>
+		[NonSerialized()] public SetChanged Notify_Changed;
 
-        public bool CanUndo()
-        {
-            return m_UndoStack.Count > 0;
-        }
+		/// <summary>
+		/// Pointer to the function that is called when the path is changed.
+		/// </summary>
+		[NonSerialized()] public SetPath Notify_PathChanged;
 
-        public bool CanRedo()
-        {
-            return m_RedoStack.Count > 0;
-        }
+		/// <summary>
+		/// The hierarchical view associated with this document.
+		/// </summary>
+		[NonSerialized()] public IView m_View;
 
-        /// <summary>
-        /// Returns an empty string when there is nothing to undo, and null when the top item is not
-        /// a Command.
-        /// </summary>
-        public string UndoText()
-        {
-            if (m_UndoStack.Count < 1) return "";
-            Command Cmd = m_UndoStack.Peek() as Command;
-            if (Cmd == null) return null;
-            return Cmd.ShortDescription;
-        }
 
-        public string RedoText()
-        {
-            if (m_RedoStack.Count < 1) return "";
-            Command Cmd = m_RedoStack.Peek() as Command;
-            if (Cmd == null) return null;
-            return Cmd.ShortDescription;
-        }
+		//SERIALIZED
 
-        /// <summary>
-        /// Drops the commands of a closed document from both histories so they are never undone or
-        /// redone afterwards.
-        /// </summary>
-        public void DocumentClosed(Document Closed)
-        {
-            FilterStack(m_UndoStack, Closed);
-            FilterStack(m_RedoStack, Closed);
-        }
-    }
+		/// <summary>
+		/// The ArrayList of Boxes in this document. If this document is the root,
+		/// the array list is completed, and boxes not resident here are ghosts.
+		/// If this document is not the root, the array list contains only those
+		/// boxes resident here. 
+		/// </summary>
+		protected ArrayList m_Boxes = new ArrayList();
 
-    public abstract class Command
-    {
-        protected string m_strShortDescription;
-        /// <summary>
-        /// Commands cannot be undone unless a subclass sets this flag; CommandProcessor then clears
-        /// the undo history when it runs them.
-        /// </summary>
-        protected bool m_fCanUndo = false;
-        protected Command() { }
+		/// <summary>
+		/// The ArrayList of Lines in this document. If this document is the root,
+		/// the array list is completed, and lines not resident here are ghosts.
+		/// If this document is not the root, the array list contains only those
+		/// lines resident here. 
+		/// </summary>
+		protected ArrayList m_Lines = new ArrayList();
 
-        public abstract void Execute();
-        public abstract void Undo();
+		/// <summary>
+		/// Title of the document
+		/// </summary>
+		public string m_strTitle;
 
-        public bool CanUndo
-        {
-            get { return m_fCanUndo; }
-        }
+		/// <summary>
+		/// Programmer's comments
+		/// </summary>
+		public string m_strComments;
 
-        public virtual string ShortDescription
-        {
-            get { return m_strShortDescription; }
-        }
 
-        /// <summary>
-        /// The base class returns null, so DocumentClosed never filters out commands that do not
-        /// override this.
-        /// </summary>
-        public virtual Document ParentDocument
-        {
-            get { return null; }
-        }
-    }
+		public Color m_BackgroundColor = Color.White;
+
+
+		// PROPERTIES
+
+		/// <summary>
+		/// Path property.
+		/// </summary>
+		[Browsable(false)]
+		public string strPath
+		{
+			get { return m_strPath; }
+			set 
+			{ 
+				// Listeners are told on every set, even when the path is the same.
+				m_strPath = value;
+				if (Notify_PathChanged != null) 
+					Notify_PathChanged(m_strPath);
+			}
+		}
+
+		[Browsable(false)]
+		public bool Changed
+		{
+			get { return m_fChanged; }
+			set
+			{
+				// Listeners are told only when the flag actually flips. Setting the same value
+				// again raises nothing.
+				if (value != m_fChanged)
+				{
+					m_fChanged = value;
+					if (Notify_Changed != null) 
+						Notify_Changed(value);
+				}
+			}
+		}
+
+
+		// CONSTRUCTORS
+
+		/// <summary>
+		/// The default constructor. 
+		/// </summary>
+		public Document()
+		{
+			m_fChanged = false;
+		}
+
+		/// <summary>
+		/// Constructor used during deserialization.
+		/// </summary>
+		protected Document(SerializationInfo Info, StreamingContext Context) 
+		{
+			// Keys must match those written in GetObjectData. "as ArrayList" leaves the field null
+			// if the stored value is not an ArrayList.
+			m_Boxes =      Info.GetValue("Boxes", typeof(object)) as ArrayList;
+			m_Lines =      Info.GetValue("Lines", typeof(object)) as ArrayList;
+			m_strTitle =   Info.GetString("Title");
+			m_strComments = Info.GetString("Comments");
+			// The colour is stored as text by Util.ColorToString, so it has to be read back with
+			// StringToColor.
+			m_BackgroundColor = Util.StringToColor( Info.GetString("BackgroundColor") );
+		}
+
+		/// <summary>
+		/// Method used during serialization.
+		/// </summary>
+		/// <param name="Info"></param>
+		/// <param name="Context"></param>
+		public override void GetObjectData(SerializationInfo Info, StreamingContext Context)
+		{
+			// The base element's values are written next to this document's own keys in the same
+			// SerializationInfo.
+			base.GetObjectData(Info, Context);
+			Info.AddValue("Boxes",     m_Boxes);
+			Info.AddValue("Lines",     m_Lines);
+			Info.AddValue("Title",     m_strTitle);
+			Info.AddValue("Comments",  m_strComments);
+			Info.AddValue("BackgroundColor", Util.ColorToString( m_BackgroundColor ) );
+		}
+
+		/// <summary>
+		/// IDeserializationCallback implementation requires this method.
+		/// </summary>
+		/// <param name="foo">Unused parameter.</param>
+		public void OnDeserialization(object foo)
+		{
+			// A loaded document starts unchanged. OnDeserialization runs after the whole graph is
+			// read, so the lists are complete here and every box and line can be pointed back at
+			// this document.
+			m_fChanged = false;
+
+			foreach (Box box in m_Boxes)
+				box.Document = this;
+
+			foreach (Line line in m_Lines)
+				line.Document = this;
+		}
+
+		// OTHER FUNCTIONS
+	
+		/// <summary>
+		/// Update the display.
+		/// </summary>
+		public void UpdateAllViews()
+		{
+			// m_View is not serialized, so a loaded document needs a view assigned before this is
+			// called.
+			m_View.Repaint();
+		}
+
+		/// <summary>
+		/// Mark all boxes and lines as selected. The appropriate subset must be passed in.
+		/// </summary>
+		/// <param name="Subset">The appropriate selection subset.</param>
+		public void SelectAll(DocSubset Subset)
+		{
+			foreach (Box box in Boxes)
+				Subset.Select(box);
+
+			foreach (Line line in Lines)
+				Subset.Select(line);
+		}
+
+		//
+		// PROPERTIES
+		//
+
+		/// <summary>
+		/// A private accessor for ArrayList m_Boxes.
+		/// </summary>
+		[Browsable(false)]
+		public ArrayList Boxes
+		{
+			get { return m_Boxes; }
+		}
+		
+		/// <summary>
+		/// A private accessor for ArrayList m_Lines.
+		/// </summary>
+		[Browsable(false)]
+		public ArrayList Lines
+		{
+			get { return m_Lines; }
+		}
+
+		/// <summary>
+		/// Accessor and mutator for the title property. 
+		/// </summary>
+		[Description("Title of this document")]
+		[Category("Misc")]
+		public string Title
+		{
+			get { return m_strTitle; }
+			set { m_strTitle = value; }
+		}
+
+		/// <summary>
+		/// Accessor and mutator for the comments property. 
+		/// </summary>
+		[Category("Misc")]
+		[Description("Feel free to write whatever you wish to write")] 
+		public string Comments
+		{
+			get { return m_strComments; }
+			set { m_strComments = value; }
+		}
+
+
+		/// <summary>
+		/// Accessor for the size property.
+		/// </summary>
+		[Description("Number of entities in the model")]
+		[Category("Objects")]
+		public uint Entities
+		{
+			// This counts every entry in the box list, comment boxes included.
+			get { return (uint)m_Boxes.Count; }
+		}
+
+		
+		/// <summary>
+		/// Accessor for the size property.
+		/// </summary>
+		[Description("Number of relationships in the model")]
+		[Category("Objects")]
+		public uint Relationships
+		{
+			get { return (uint)m_Lines.Count; }
+		}
+
+		[Description("Background Color")]
+		[Category("Appearance")]
+		public Color Background
+		{
+			get { return m_BackgroundColor; }
+			set { m_BackgroundColor = value; }
+		}
+
+
+		//
+		// ADD / DELETE
+		//
+		public void Add(IBox NewBox)
+		{
+			m_Boxes.Add(NewBox);
+			// The changed flag is set on the root returned by ParentDocument(), not on this
+			// document.
+			ParentDocument().Changed = true;
+			UpdateAllViews();
+		}
+
+		public void Add(ILine NewLine)
+		{
+			m_Lines.Add(NewLine);
+			ParentDocument().Changed = true;
+			UpdateAllViews();
+		}
+
+		public void Add(DocElement Thing)
+		{
+			Box	 box	 = Thing as Box;
+			Line line = Thing as Line;
+
+			// An element that is neither a Box nor a Line is ignored.
+			if (box != null)
+			{
+				box.Parent = this;
+				Add((IBox)box);
+			}
+			if (line != null)
+			{
+				line.Parent = this;
+				Add((ILine)line);
+			}
+		}
+
+		
+		public void Paste(ArrayList objects)
+		{
+			// Null entries are skipped.
+			foreach (DocElement element in objects)
+				if (element != null)
+					Add(element);
+
+			ParentDocument().Changed = true;
+		}
+
+		//
+		// DELETE
+		//
+		public ArrayList Delete(ArrayList DeletedElements)
+		{
+			ArrayList DeletedBoxes = new ArrayList();
+
+			Box box;
+			Line line;
+
+			// Boxes and lines are removed in list order. Elements of any other type are ignored.
+			foreach (DocElement element in DeletedElements)
+			{
+				box = element as Box;
+				line = element as Line;
+
+				if (box != null)
+					DeletedBoxes.AddRange(Delete((IBox)box));
+
+				if (line != null)
+					Delete((ILine)line);
+			}
+
+			ParentDocument().Changed = true;
+			return DeletedBoxes;
+		}
+
+		public ArrayList Delete(IBox DeletedBox)
+		{
+			// ArrayList.Remove does nothing if the box is not in the list.
+			m_Boxes.Remove(DeletedBox);
+			UpdateAllViews();
+			ParentDocument().Changed = true;
+			return new ArrayList(new object[] { DeletedBox });
+		}
+
+		public void Delete(ILine DeletedLine)
+		{
+			m_Lines.Remove(DeletedLine);
+			ParentDocument().Changed = true;
+			UpdateAllViews();
+		}
+
+		/// <summary>
+		/// Only boxes are moved. A line attached by a nonzero connection ID follows its box's
+		/// special point.
+		/// </summary>
+		public override void Drag(int iDeltaX, int iDeltaY)
+		{
+			foreach (Box box in m_Boxes)
+				box.Drag(iDeltaX, iDeltaY);
+		}
+
+		//
+		// DRAW
+		//
+	
+		public void Draw(Graphics g, System.Windows.Forms.Control c)
+		{
+			// The frame is inset 5 px on each side, so it is 10 px smaller overall. For example, a
+			// 400x300 client area gives a frame at (5,5) of 390x290.
+			if (Selected)
+			{
+				Rectangle r = new Rectangle(
+					Convert.ToInt32( c.ClientRectangle.X + 5 ),
+					Convert.ToInt32( c.ClientRectangle.Y + 5 ),
+					Convert.ToInt32( c.ClientRectangle.Width - 10),
+					Convert.ToInt32( c.ClientRectangle.Height - 10) );
+				using (Pen pen = new Pen(Color.Black, 3))
+					g.DrawRectangle( pen, r);
+			}
+		}
+
+	}
 }
