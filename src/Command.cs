@@ -196,8 +196,6 @@ namespace ERWon
 			Box  box;
 			Line line;
 			Document Doc;
-			ArrayList AddThese;
-			Document f;
 
 			m_DeletedObjects.Clear();
 			foreach (DocElement objTemp in m_Objects)
@@ -211,15 +209,15 @@ namespace ERWon
 					// Only elements belonging to m_Parent are removed, but every box and line is
 					// recorded and dropped from the selection.
 					if (Doc == m_Parent)
-						AddThese = Doc.Delete(box);
+						Doc.Delete(box);
 					m_DeletedObjects.Add(objTemp);
 				}
 
 				if (line != null)
 				{
-					f = line.Document as Document;
-					if (f == m_Parent)
-						f.Delete(line);
+					Doc = line.Document as Document;
+					if (Doc == m_Parent)
+						Doc.Delete(line);
 					m_DeletedObjects.Add(objTemp);
 				}
 			}
@@ -231,7 +229,7 @@ namespace ERWon
 		{
 			Box  box;
 
-			Document c;
+			Document Doc;
 
 			// Boxes are put back before lines, so boxes are present again before any line that
 			// refers to them.
@@ -240,21 +238,20 @@ namespace ERWon
 				box   = objTemp as Box;
 				if (box != null)
 				{
-					c = box.Document as Document;
-					if ( (c == m_Parent) ) 
-						c.Add((DocElement)box);
+					Doc = box.Document as Document;
+					if ( (Doc == m_Parent) ) 
+						Doc.Add((DocElement)box);
 				}
 			}
 			Line line;
-            Document e;
 			foreach (DocElement objTemp in m_DeletedObjects)
 			{
 				line  = objTemp as Line;
 				if (line != null)
 				{
-					e = line.Document as Document;
-					if ( (e == m_Parent) ) 
-						e.Add((DocElement)line);
+					Doc = line.Document as Document;
+					if ( (Doc == m_Parent) ) 
+						Doc.Add((DocElement)line);
 				}
 			}
 

@@ -58,8 +58,8 @@ namespace ERWon
         {
             for (int i = List.Count - 1; i >= 0; i--)
             {
-                IDocumentElement Box = (IDocumentElement)List[i];
-                if (Box.Hit(pt.X, pt.Y)) return Box;
+                IDocumentElement Element = (IDocumentElement)List[i];
+                if (Element.Hit(pt.X, pt.Y)) return Element;
             }
             return null;
         }

@@ -12,11 +12,11 @@ namespace ERWon
     {
         protected DocElement m_Parent;
         protected DocElement m_OriginalElement;
-        protected bool m_iSelected = false;
+        protected bool m_fSelected = false;
         [Browsable(false)]
         public bool Selected
         {
-            get { return m_iSelected; }
+            get { return m_fSelected; }
         }
 
         public DocElement() { }
@@ -75,12 +75,12 @@ namespace ERWon
 
         public void Select()
         {
-            m_iSelected = true;
+            m_fSelected = true;
         }
 
         public void Deselect()
         {
-            m_iSelected = false;
+            m_fSelected = false;
         }
 
         /// <summary>
@@ -95,15 +95,15 @@ namespace ERWon
         }
 
         /// <summary>
-        /// Requires a public parameterless constructor on the runtime type, or Cstru is null and
+        /// Requires a public parameterless constructor on the runtime type, or Constructor is null and
         /// Invoke throws. Subclasses copy their own state after this call.
         /// </summary>
         public virtual DocElement CreateClipboardCopy()
         {
             Type DocElementType = this.GetType();
             Type[] Args = new Type[0];
-            ConstructorInfo Cstru = DocElementType.GetConstructor(Args);
-            DocElement Element = Cstru.Invoke(Args) as DocElement;
+            ConstructorInfo Constructor = DocElementType.GetConstructor(Args);
+            DocElement Element = Constructor.Invoke(Args) as DocElement;
             Element.m_OriginalElement = this;
             return Element;
         }

@@ -75,7 +75,7 @@ namespace ERWon
 		public System.Collections.ArrayList CreateDuplicates(DocElement ActiveDocument)
 		{
 			// Maintain a set of newly-created objects
-			DuplicateArrayList filt = new DuplicateArrayList();
+			DuplicateArrayList duplicates = new DuplicateArrayList();
 
 			// Copy our selection into that set
 			System.Collections.ArrayList workingCopy = new ArrayList(m_Elements);
@@ -89,13 +89,13 @@ namespace ERWon
 					// copy objects that are members of objects)
 					if( !asBox.ChildOf( ActiveDocument ) ) continue;
 					copyOf = asBox.CreateClipboardCopy() as Box;
-					filt.Add( copyOf );
+					duplicates.Add( copyOf );
 				}
 			}
 			// Each copy still points at its source through OriginalElement, so the boxes already
 			// copied drop out of the working list and only lines and skipped items go to the
 			// second pass.
-			foreach( DocElement elem in filt )
+			foreach( DocElement elem in duplicates )
 				if( elem != null ) workingCopy.Remove( elem.OriginalElement );
 
 			// Second loop: clone lines, relinking them to connect to
@@ -118,18 +118,18 @@ namespace ERWon
 					// A line keeps an endpoint only when that box was copied too. An endpoint
 					// outside the selection, or one that is not a Box, becomes null, so pasted
 					// lines never reference original objects.
-					copiedSource = filt.GetCopyOf(copyOf.Source as Box) as Box;
+					copiedSource = duplicates.GetCopyOf(copyOf.Source as Box) as Box;
 					if( copiedSource != null ) copyOf.Source = copiedSource;
 					else copyOf.Source = null;
-					copiedDestination = filt.GetCopyOf(copyOf.Destination as Box) as Box;
+					copiedDestination = duplicates.GetCopyOf(copyOf.Destination as Box) as Box;
 					if( copiedDestination != null ) copyOf.Destination = copiedDestination;
 					else copyOf.Destination = null;
 					
 					// Add to set
-					filt.Add(copyOf);
+					duplicates.Add(copyOf);
 				}
 			}
-			foreach( DocElement elem in filt )
+			foreach( DocElement elem in duplicates )
 				if( elem != null ) workingCopy.Remove( elem.OriginalElement );
 
 			// Anything left here was skipped because it is not a child of ActiveDocument. A box or
@@ -138,11 +138,11 @@ namespace ERWon
 				Debug.Assert( !elem.ChildOf( ActiveDocument ) );
 
 			// Nullify OriginalElement links
-			foreach( DocElement elem in filt ) elem.OriginalElement = null;
+			foreach( DocElement elem in duplicates ) elem.OriginalElement = null;
 			
 			// The copies are returned in a plain ArrayList, boxes first and then lines, and their
 			// OriginalElement is already null.
-			System.Collections.ArrayList extractDup = new ArrayList(filt);
+			System.Collections.ArrayList extractDup = new ArrayList(duplicates);
 			return extractDup;
 		}
 

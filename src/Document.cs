@@ -168,8 +168,8 @@ namespace ERWon
 		/// <summary>
 		/// IDeserializationCallback implementation requires this method.
 		/// </summary>
-		/// <param name="foo">Unused parameter.</param>
-		public void OnDeserialization(object foo)
+		/// <param name="sender">Unused parameter.</param>
+		public void OnDeserialization(object sender)
 		{
 			// A loaded document starts unchanged. OnDeserialization runs after the whole graph is
 			// read, so the lists are complete here and every box and line can be pointed back at

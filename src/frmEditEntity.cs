@@ -939,11 +939,11 @@ namespace ERWon
 			// nested scan over both arrays, comparing names only.
 			for (int col = 0; col < entity.m_Cols.m_Columns.GetLength(0); col++) 
 			{
-				bool OK = false;
-				for (int lbr = 0; lbr < index.m_Columns.GetLength(0); lbr++)
-					if (entity.m_Cols.m_Columns[col].ColumnName == index.m_Columns[lbr].ColumnName)
-						OK = true;
-				if (OK) 
+				bool isMember = false;
+				for (int member = 0; member < index.m_Columns.GetLength(0); member++)
+					if (entity.m_Cols.m_Columns[col].ColumnName == index.m_Columns[member].ColumnName)
+						isMember = true;
+				if (isMember) 
 				{
 					continue;
 				}
