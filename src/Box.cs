@@ -198,7 +198,7 @@ namespace ERWon
             // Text is centred in the box, using the size stored by the most recent SizeToFitText
             // call.
             g.DrawString(m_strText, ms_Font, Color,
-                (float)(X0 + (Width - m_TextSize.Width) / 2), (float)(Y0 + (Height - m_TextSize.Height) / 2), Format);
+                X0 + (Width - m_TextSize.Width) / 2, Y0 + (Height - m_TextSize.Height) / 2, Format);
         }
 
         protected void DrawSpecialPoints(Graphics g)

@@ -91,8 +91,7 @@ namespace ERWon
 
 		public override DocElement CreateClipboardCopy()
 		{
-			CommentBox Copy = base.CreateClipboardCopy() as CommentBox;
-			return Copy;
+			return base.CreateClipboardCopy();
 		}
 
 		/// <summary>

@@ -125,7 +125,7 @@ namespace ERWon
             foreach (IBox Box in m_Document.Boxes)
                 Box.Draw(Args.Graphics);
 
-            (m_Document as Document).Draw(Args.Graphics, this);
+            m_Document.Draw(Args.Graphics, this);
         }
 
         private void OnMouseDown(object sender, MouseEventArgs e)

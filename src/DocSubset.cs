@@ -142,8 +142,7 @@ namespace ERWon
 			
 			// The copies are returned in a plain ArrayList, boxes first and then lines, and their
 			// OriginalElement is already null.
-			System.Collections.ArrayList extractDup = new ArrayList(duplicates);
-			return extractDup;
+			return new ArrayList(duplicates);
 		}
 
 		/**

@@ -396,10 +396,10 @@ namespace ERWon
 			if (Selected)
 			{
 				Rectangle r = new Rectangle(
-					Convert.ToInt32( c.ClientRectangle.X + 5 ),
-					Convert.ToInt32( c.ClientRectangle.Y + 5 ),
-					Convert.ToInt32( c.ClientRectangle.Width - 10),
-					Convert.ToInt32( c.ClientRectangle.Height - 10) );
+					c.ClientRectangle.X + 5,
+					c.ClientRectangle.Y + 5,
+					c.ClientRectangle.Width - 10,
+					c.ClientRectangle.Height - 10 );
 				using (Pen pen = new Pen(Color.Black, 3))
 					g.DrawRectangle( pen, r);
 			}

@@ -846,8 +846,7 @@ namespace ERWon
 				if (formats != null && formats.Length > 0 && data.GetDataPresent(formats[0]))
 				{
 					// see if choosen format is registered with a ArrayList 
-					bool IsArrayList = data.GetDataPresent(typeof(ArrayList));
-					Paste.Enabled = IsArrayList; // disables Paste if wrong object in Clipboard
+					Paste.Enabled = data.GetDataPresent(typeof(ArrayList)); // disables Paste if wrong object in Clipboard
 				}
 			}
 			

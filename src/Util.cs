@@ -73,9 +73,9 @@ namespace ERWon
 		{
 			// Each channel is shifted by 170 modulo 255, so 0 becomes 170 and 100 becomes 15.
 			// Alpha is not carried over, so the result is opaque.
-			byte r = (byte) ( ( ( (int)Normal.R ) + 170 ) % 255 );
-			byte g = (byte) ( ( ( (int)Normal.G ) + 170 ) % 255 );
-			byte b = (byte) ( ( ( (int)Normal.B ) + 170 ) % 255 );
+			byte r = (byte) ( ( Normal.R + 170 ) % 255 );
+			byte g = (byte) ( ( Normal.G + 170 ) % 255 );
+			byte b = (byte) ( ( Normal.B + 170 ) % 255 );
 			return Color.FromArgb( r, g, b );
 		}
 

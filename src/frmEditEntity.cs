@@ -100,7 +100,7 @@ namespace ERWon
 				// index by name. The next line then sets index directly to the first entry. This
 				// lines up with item 0 because the combo was filled in m_Indexes order.
 				cbo_Indexes.SelectedItem = cbo_Indexes.Items[0];
-				index = entity.m_Indexes[0] as Index;
+				index = entity.m_Indexes[0];
 			}
 
 			// If the entity has no indexes, index stays null and UpdateIndex leaves the index page
