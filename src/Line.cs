@@ -262,7 +262,7 @@ namespace ERWon
 			if (along < 0 || along > 1)
 				return false;
 
-			return shortestdist < 2;
+			return shortestdist < Util.hittest_precision;
 		}
 
 		public void Draw(Graphics g)
