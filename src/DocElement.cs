@@ -95,8 +95,8 @@ namespace ERWon
         }
 
         /// <summary>
-        /// Requires a public parameterless constructor on the runtime type, or Constructor is null and
-        /// Invoke throws. Subclasses copy their own state after this call.
+        /// Requires a public parameterless constructor on the runtime type, or Constructor is null
+        /// and Invoke throws. Subclasses copy their own state after this call.
         /// </summary>
         public virtual DocElement CreateClipboardCopy()
         {
